@@ -1,0 +1,34 @@
+using Bellanor.Core;
+using System;
+using System.Collections.Generic;
+
+namespace Bellanor.Core.Math
+{
+    /// <summary>
+    /// Compares and hashes enum values through their 32-bit integer view, without boxing.
+    /// </summary>
+    public class ZeroAllocEnumComparer<WEnum> : IComparer<WEnum>, IEqualityComparer<WEnum> where WEnum : IConvertible, IFormattable, IComparable
+    {
+        public int Compare(WEnum lhs, WEnum rhs)
+        {
+            // Ordering follows the signed underlying integer, not the declaration order or the
+            // name.
+            return GetHashCode(lhs).CompareTo(GetHashCode(rhs));
+        }
+
+        public int GetHashCode(WEnum enumValue)
+        {
+            // The enum is written into an overlapping field and read back as an int. This assumes
+            // an underlying type no wider than 32 bits.
+            DataUnion32<WEnum> u     = new DataUnion32<WEnum>();
+            u.enumValue32 = enumValue;
+
+            return u.sint32;
+        }
+
+        public bool Equals(WEnum lhs, WEnum rhs)
+        {
+            return Compare(lhs, rhs) == 0;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using Bellanor.Core.Math;
+
+namespace Bellanor.Core
+{
+}
