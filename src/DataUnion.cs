@@ -1,4 +1,4 @@
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Runtime.InteropServices;
 

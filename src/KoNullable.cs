@@ -1,5 +1,5 @@
 using System;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Bellanor.Core
 {

@@ -32,7 +32,7 @@ namespace Bellanor.Core
 
         private float Clamp01( float valueToClamp )
         {
-            return Math.Max( 0f, Math.Min( 1f, valueToClamp ) );
+            return System.Math.Max( 0f, System.Math.Min( 1f, valueToClamp ) );
         }
     }
 }

@@ -1,5 +1,5 @@
 using Bellanor.Core.Store;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 
@@ -47,9 +47,9 @@ namespace Bellanor.Core
                 // at 10:00 on day n the count is n+1. With ExpireDate at midnight of day n+3 the
                 // count is n+3, which leaves 2. If today is still unclaimed, 1 is added below,
                 // giving 3 (days n, n+1 and n+2).
-                int daysPassed = (int)Math.Ceiling ( now.Subtract ( new DateTime ( 0) ).TotalDays );
+                int daysPassed = (int)System.Math.Ceiling ( now.Subtract ( new DateTime ( 0) ).TotalDays );
 
-                int daysRemaining = (int)Math.Ceiling ( ExpireDate.Subtract ( new DateTime ( 0 ) ).TotalDays ) - daysPassed;
+                int daysRemaining = (int)System.Math.Ceiling ( ExpireDate.Subtract ( new DateTime ( 0 ) ).TotalDays ) - daysPassed;
 
                 if (IsClaimableNow())
                 {
@@ -64,7 +64,7 @@ namespace Bellanor.Core
                     daysRemaining++;
                 }
 
-                return Math.Max ( daysRemaining, 0 );
+                return System.Math.Max ( daysRemaining, 0 );
             }
         }
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Bellanor.Core.LiveOps {
 	/// <summary>

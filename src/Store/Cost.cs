@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Bellanor.Core.Math;
 
 namespace Bellanor.Core.Store

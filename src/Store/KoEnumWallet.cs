@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Bellanor.Core.Math;
 
 namespace Bellanor.Core.Store {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Bellanor.Core.Store {
 	public class KoIAPDiscountGroup {

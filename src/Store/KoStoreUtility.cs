@@ -1,4 +1,4 @@
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace Bellanor.Core.Store {
 	public static class KoStoreUtility {

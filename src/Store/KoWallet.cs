@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Bellanor.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Bellanor.Core.Math;
 
 namespace Bellanor.Core.Store {
