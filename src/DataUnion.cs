@@ -27,8 +27,7 @@ namespace Bellanor.Core
     }
 
     /// <summary>
-    /// Same overlay as DataUnion32, plus an enum view used by ZeroAllocEnumComparer to read an enum
-    /// as an int.
+    /// Same overlay as DataUnion32, plus an enum view.
     /// </summary>
     [StructLayout(LayoutKind.Explicit)]
     public struct DataUnion32<TEnum> where TEnum : IConvertible, IFormattable, IComparable

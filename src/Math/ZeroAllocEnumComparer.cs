@@ -18,12 +18,9 @@ namespace Bellanor.Core.Math
 
         public int GetHashCode(WEnum enumValue)
         {
-            // The enum is written into an overlapping field and read back as an int. This assumes
-            // an underlying type no wider than 32 bits.
-            DataUnion32<WEnum> u     = new DataUnion32<WEnum>();
-            u.enumValue32 = enumValue;
-
-            return u.sint32;
+            // The enum's bits are read in place as an int. This assumes an underlying type no
+            // wider than 32 bits.
+            return System.Runtime.CompilerServices.Unsafe.As<WEnum, int>(ref enumValue);
         }
 
         public bool Equals(WEnum lhs, WEnum rhs)
