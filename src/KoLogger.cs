@@ -289,7 +289,7 @@ namespace Bellanor.Core
 				}
 
 				stringBuilder.AppendFormat("{0}:{1} (at {2}:{3})\n", 
-					entry.callingType.Name, method.Name, sf.GetFileName(), sf.GetFileLineNumber());
+					method.DeclaringType.Name, method.Name, sf.GetFileName(), sf.GetFileLineNumber());
 			}
 
 			return stringBuilder.ToString();
