@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bellanor.Core;
+using Bellanor.Core.Serialization;
 using Bellanor.Core.Store;
 using Xunit;
 
@@ -14,9 +15,11 @@ namespace Bellanor.Core.Tests
 
     public class StoreTests
     {
-        private static T RoundTrip<T>(T value)
+        internal static T RoundTrip<T>(T value)
         {
-            return KoTextTools.jsonSerializer.Deserialize<T>(KoTextTools.jsonSerializer.Serialize(value, false));
+            var data = new Dictionary<string, string>();
+            new KoSavingContext(data).SaveObject("key", value);
+            return new KoLoadingContext(data).LoadObject<T>("key");
         }
 
         [Fact]

@@ -23,8 +23,8 @@ namespace Bellanor.Core.Tests
             KoNullable<int> some = 5;
             KoNullable<int> none = (int?)null;
 
-            var someBack = KoTextTools.jsonSerializer.Deserialize<KoNullable<int>>(KoTextTools.jsonSerializer.Serialize(some, false));
-            var noneBack = KoTextTools.jsonSerializer.Deserialize<KoNullable<int>>(KoTextTools.jsonSerializer.Serialize(none, false));
+            KoNullable<int> someBack = StoreTests.RoundTrip(some);
+            KoNullable<int> noneBack = StoreTests.RoundTrip(none);
 
             Assert.Equal(5, someBack.Value);
             Assert.False(noneBack.HasValue);
