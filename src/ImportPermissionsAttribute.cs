@@ -27,12 +27,9 @@ namespace Bellanor.Core {
 		/// </summary>
 		public static bool CanSystemImportClass (Type callingType, Type type, ImportFlags flags)
 		{
-			var attrs = type.GetCustomAttributes (typeof (ImportPermissionsAttribute), true);
-			ImportPermissionsAttribute attr = attrs.Length > 0 ? attrs [0] as ImportPermissionsAttribute : null;
+			ImportFlags granted = KoActivatorImporter.GetImportFlags (callingType, type);
 
-			return attr != null && attr.CanBeUsedByType (callingType)
-				&& (attr.flags & flags) == flags
-				&& (attr.flags & ImportFlags.BlacklistType) == 0;
+			return (granted & flags) == flags && (granted & ImportFlags.BlacklistType) == 0;
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace Bellanor.Core {
 		/// <returns>The flags of the type's import permissions if the calling type may use it; otherwise, no flags.</returns>
 		/// <param name="callingType">Calling type.</param>
 		/// <param name= "type">Type within the calling object.</param>
-		ImportFlags GetImportFlags (Type callingType,Type type)
+		internal static ImportFlags GetImportFlags (Type callingType,Type type)
 		{
 			// Inherited attributes count too; only the first ImportPermissionsAttribute found is
 			// used.
