@@ -100,9 +100,16 @@ namespace Bellanor.Core
             return data.Count;
         }
 
+        /// <summary>
+        /// Enqueues the remaining items again, so the heap order holds after the removal.
+        /// </summary>
         public bool Remove ( T item )
         {
-            return data.Remove ( item );
+            List<T> rest = data;
+            this.data = new List<T> ();
+            bool removed = rest.Remove ( item );
+            foreach ( T other in rest ) Enqueue ( other );
+            return removed;
         }
 
         // a check to see if it's a minheap

@@ -87,9 +87,10 @@ namespace Bellanor.Core.Serialization
 
         public virtual Version GetVersionFromLoadContext(KoLoadingContext loadingContext)
         {
-            // Reads the same key the saving context writes. When it is absent or does not
-            // deserialize, fallbackSaveVersionFormat is used, which must be set or this throws.
-            return new Version(loadingContext.LoadObject<uint>("saveFormatVersion", fallbackSaveVersionFormat.AsUInt));
+            // Reads the same key the saving context writes, as the int it is written as. When it is
+            // absent or does not deserialize, fallbackSaveVersionFormat is used, which must be set
+            // or this throws.
+            return new Version((uint)loadingContext.LoadObject<int>("saveFormatVersion", (int)fallbackSaveVersionFormat.AsUInt));
         }
 
         public virtual Version GetVersionForSaveContext(KoSavingContext savingContext)

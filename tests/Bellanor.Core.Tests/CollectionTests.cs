@@ -71,6 +71,16 @@ namespace Bellanor.Core.Tests
 
             Assert.Equal(new[] { 0, 1, 2, 3, 5, 8, 9 }, order);
             Assert.Throws<ArgumentOutOfRangeException>(() => queue.Dequeue());
+
+            queue = new KoPriorityQueue<int>(new[] { 5, 3, 8, 1, 9, 2, 5 });
+            Assert.True(queue.Remove(1));
+            Assert.False(queue.Remove(4));
+            order.Clear();
+            while (queue.Count() > 0)
+            {
+                order.Add(queue.Dequeue());
+            }
+            Assert.Equal(new[] { 2, 3, 5, 5, 8, 9 }, order);
         }
 
         [Fact]

@@ -37,6 +37,12 @@ namespace Bellanor.Core.Tests
         {
             calls.Add("load2");
         }
+
+        [VersionedLoadMethod("200.0.0.0")]
+        private void Load200(KoLoadingContext context)
+        {
+            calls.Add("load200");
+        }
     }
 
     public class SerializationTests
@@ -106,8 +112,10 @@ namespace Bellanor.Core.Tests
             helper.Load(loading);
             saving.saveFormatVersion = 0x02000000u;
             helper.Load(new KoLoadingContext(data));
+            saving.saveFormatVersion = new Version("200.0.0.0").AsUInt;
+            helper.Load(new KoLoadingContext(data));
 
-            Assert.Equal(new[] { "save1", "load1:5", "load2" }, game.calls);
+            Assert.Equal(new[] { "save1", "load1:5", "load2", "load200" }, game.calls);
             Assert.Equal(KoLoadingContext.LoadResult.Successful, loading.loadResult);
         }
 
