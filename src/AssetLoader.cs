@@ -293,9 +293,9 @@ namespace Bellanor.Core
             for ( int i = 0; i < options.Length; i++ )
             {
                 var option = options[i] as IFallbackLoadOption;
-                // Accepts a fallback declared for the requested type or any base of it, so a
-                // FallbackLoadOption<object> matches every request. The first such option wins.
-                if ( ( option != null ) && option.fallbackType.IsAssignableFrom( type ) )
+                // Accepts a fallback declared for the requested type or any type derived from it,
+                // so the value is always usable as the requested type. The first such option wins.
+                if ( ( option != null ) && type.IsAssignableFrom( option.fallbackType ) )
                 {
                     fallbackOption = option;
                     break;

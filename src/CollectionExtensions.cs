@@ -226,9 +226,9 @@ namespace Bellanor.Core
 		{
 			if( collection != null )
 			{
-				// Items are disposed before the collection is cleared, so they are still reachable
-				// while they are disposed.
-				foreach( var item in collection )
+				// Items, or a dictionary's values, are disposed before the collection is cleared, so
+				// they are still reachable while they are disposed.
+				foreach( var item in collection is IDictionary ? (collection as IDictionary).Values : collection )
 					(item as IDisposable)?.Dispose();
 
 				if( collection is IList )
@@ -245,7 +245,7 @@ namespace Bellanor.Core
 		{
 			if( collection != null )
 			{
-				foreach( var item in collection )
+				foreach( var item in collection is IDictionary ? (collection as IDictionary).Values : (IEnumerable)collection )
 					(item as IDisposable)?.Dispose();
 
 				if( collection is IList )

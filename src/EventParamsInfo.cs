@@ -119,12 +119,12 @@ namespace Bellanor.Core
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
-			return namedParameters.GetEnumerator();
+			return (namedParameters ?? new Dictionary<string, object>()).GetEnumerator();
 		}
 
 		IEnumerator<KeyValuePair<string, object>> IEnumerable<KeyValuePair<string, object>>.GetEnumerator()
 		{
-			return namedParameters.GetEnumerator();
+			return (namedParameters ?? new Dictionary<string, object>()).GetEnumerator();
 		}
 
 		/// <summary>

@@ -54,9 +54,8 @@ namespace Bellanor.Core
         public override bool Equals(object obj)
         {
             var equals = false;
-            // An empty instance equals only null, and a non-null argument never equals an empty
-            // instance.
-            if (obj == null && !HasValue)
+            // An empty instance equals only null or another empty KoNullable<T>.
+            if (!HasValue && (obj == null || (obj is KoNullable<T> && !((KoNullable<T>)obj).HasValue)))
             {
                 equals = true;
             }

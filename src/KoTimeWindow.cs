@@ -54,8 +54,8 @@ namespace Bellanor.Core
             return timeWindow == null || timeWindow.IsActive ( now.HasValue ? now.Value : DateTime.Now );
         }
         /// <summary>
-        /// Steps forward whole periods while the next start is still before now. For example, start
-        /// day 0, period 7, now day 16 gives day 14. At exactly day 21 it would still give 14. With
+        /// Steps forward whole periods while the next start is not after now. For example, start
+        /// day 0, period 7, now day 16 gives day 14, and at exactly day 21 it gives 21. With
         /// no startDate the result is tick zero; with period 0 or less it is startDate.
         /// </summary>
         public DateTime GetCurrentPeriodStart ( DateTime now )
@@ -67,7 +67,7 @@ namespace Bellanor.Core
                 TimeSpan periodAsTimeSpan = new TimeSpan ( period, 0, 0, 0 );
                 // The number of loop passes grows with the number of periods elapsed since
                 // startDate.
-                while ( ( curStartDate + periodAsTimeSpan ) < now && period > 0 )
+                while ( ( curStartDate + periodAsTimeSpan ) <= now && period > 0 )
                 {
                     curStartDate = curStartDate + periodAsTimeSpan;
                 }

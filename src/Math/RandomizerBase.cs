@@ -38,8 +38,8 @@ namespace Bellanor.Core.Math
         public virtual int Range(int min, int max)
         {
             // Works on the unsigned value modulo the span, so the result lies from min up to but
-            // not including max.
-            return min + (int)((uint)Next() % (uint)(max - min));
+            // not including max; equal bounds give min.
+            return max == min ? min : min + (int)((uint)Next() % (uint)(max - min));
         }
     }
 }

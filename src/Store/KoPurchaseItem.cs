@@ -22,7 +22,7 @@ namespace Bellanor.Core.Store {
 
 		/// <summary>
 		/// Returns null for null rhs or a mismatched ID. For each field rhs wins when set
-		/// (non-empty, not Regular, not free, non-empty list), else this value is kept; Tags are
+		/// (non-empty, not Regular, nonzero, not free, non-empty list), else this value is kept; Tags are
 		/// the union with this item's tags first.
 		/// </summary>
 		public KoPurchaseItem MergeWith (KoPurchaseItem rhs) {
@@ -34,6 +34,7 @@ namespace Bellanor.Core.Store {
 					result.PurchaseType = string.IsNullOrEmpty(rhs.PurchaseType) ? this.PurchaseType : rhs.PurchaseType;
 					result.AnalyticsContext = string.IsNullOrEmpty(rhs.AnalyticsContext) ? this.AnalyticsContext : rhs.AnalyticsContext;
 					result.RewardBehaviour = rhs.RewardBehaviour != KoPurchaseRewardBehaviour.Regular ? rhs.RewardBehaviour : this.RewardBehaviour;
+					result.Scope = rhs.Scope != 0 ? rhs.Scope : this.Scope;
 					result.UnmodifiedCost = rhs.UnmodifiedCost != null && !rhs.UnmodifiedCost.IsFree() ? rhs.UnmodifiedCost : this.UnmodifiedCost;
 					result.Rewards = rhs.Rewards != null && rhs.Rewards.Count > 0 ? rhs.Rewards : this.Rewards;
 					result.Tags.AddRange(Tags);
@@ -80,6 +81,7 @@ namespace Bellanor.Core.Store {
 			this.Rewards = other.Rewards;
 			this.UnmodifiedCost = other.UnmodifiedCost;
 			this.RewardBehaviour = other.RewardBehaviour;
+			this.Scope = other.Scope;
 			this.Tags = other.Tags;
 		}
 	}

@@ -72,8 +72,8 @@ namespace Bellanor.Core.Tests
             Assert.Null(KoAssetLoader.LoadAsset<string>("text:null", fallback));
             Assert.Null(KoAssetLoader.LoadAsset<string>("disk:a", new FallbackLoadOption<object>("base")));
             Assert.Equal(new[] { "fallback", "fallback", "fallback", null }, got);
-            Assert.Equal("base", KoAssetLoader.GetFallback(typeof(string), new AssetLoadOption[] { new SkipCacheLoadOption(), new FallbackLoadOption<object>("base") }));
-            Assert.Null(KoAssetLoader.GetFallback(typeof(object), new AssetLoadOption[] { fallback }));
+            Assert.Null(KoAssetLoader.GetFallback(typeof(string), new AssetLoadOption[] { new SkipCacheLoadOption(), new FallbackLoadOption<object>("base") }));
+            Assert.Equal("fallback", KoAssetLoader.GetFallback(typeof(object), new AssetLoadOption[] { fallback }));
         }
     }
 }

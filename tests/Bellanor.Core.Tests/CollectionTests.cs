@@ -39,9 +39,12 @@ namespace Bellanor.Core.Tests
             List<Disposable> list = new List<Disposable> { item };
             var set = new HashSet<Disposable> { new Disposable() };
             Disposable inSet = set.First();
+            var byName = new Dictionary<string, Disposable> { { "d", new Disposable() } };
+            Disposable inDictionary = byName["d"];
 
             CollectionExtensions.SafeDispose(ref list);
             CollectionExtensions.SafeDispose(ref set);
+            CollectionExtensions.SafeDispose(ref byName);
 
             Assert.Equal("ab", byLength[2]);
             Assert.Throws<ArgumentException>(() => new List<string> { "a", "b" }.ToDictionary(name => name.Length));
@@ -51,7 +54,7 @@ namespace Bellanor.Core.Tests
             Assert.Equal(new[] { 4, 6 }, numbers.FilterExclusively(new Even(), new Above { limit = 3 }));
             Assert.Empty(numbers.FilterInclusively());
             Assert.Equal(numbers, numbers.FilterExclusively());
-            Assert.True(item.disposed && inSet.disposed);
+            Assert.True(item.disposed && inSet.disposed && inDictionary.disposed);
             Assert.Null(list);
             Assert.Null(set);
         }

@@ -56,6 +56,7 @@ namespace Bellanor.Core.Tests
             Assert.Equal(7, epi.GetParameter("bad", 7));
             Assert.Equal(7, epi.GetParameter("missing", 7));
             Assert.Equal(5, new EventParamsInfo("x", new object[] { 5L }).GetParameter<int>(0));
+            Assert.Empty(new EventParamsInfo("x", new object[] { 5L }));
         }
 
         [Fact]

@@ -111,7 +111,7 @@ namespace Bellanor.Core.Tests
         [Fact]
         public void PurchaseItemsMerge()
         {
-            var baseItem = new KoPurchaseItem { ID = "pack", PurchaseType = "iap", Tags = new List<string> { "a", "b" } };
+            var baseItem = new KoPurchaseItem { ID = "pack", PurchaseType = "iap", Scope = 2, Tags = new List<string> { "a", "b" } };
             baseItem.Rewards.Add(new KoReward { Item = "gold", Quantity = 100.7 });
             var patch = new KoPurchaseItem { ID = "pack", AnalyticsContext = "shop", RewardBehaviour = KoPurchaseRewardBehaviour.RepeatableByDate, Tags = new List<string> { "b", "c" } };
 
@@ -121,6 +121,8 @@ namespace Bellanor.Core.Tests
             Assert.Equal("shop", merged.AnalyticsContext);
             Assert.Equal(KoPurchaseRewardBehaviour.RepeatableByDate, merged.RewardBehaviour);
             Assert.Equal(new[] { "a", "b", "c" }, merged.Tags);
+            Assert.Equal(2, merged.Scope);
+            Assert.Equal(2, new KoPurchaseItem(baseItem).Scope);
             Assert.Equal("gold", merged.FirstItem);
             Assert.Equal(100, merged.FirstQuantity);
             Assert.Null(new KoPurchaseItem().FirstItem);

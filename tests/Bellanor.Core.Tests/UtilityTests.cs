@@ -29,7 +29,7 @@ namespace Bellanor.Core.Tests
             Assert.Equal(5, someBack.Value);
             Assert.False(noneBack.HasValue);
             Assert.Throws<InvalidOperationException>(() => none.Value);
-            Assert.True(some.Equals(5) && none.Equals(null) && !none.Equals(0));
+            Assert.True(some.Equals(5) && none.Equals(null) && none.Equals(new KoNullable<int>()) && !none.Equals(0));
             Assert.Null((int?)none);
             Assert.Equal("null", none.ToString());
         }
