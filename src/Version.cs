@@ -45,7 +45,7 @@ namespace Bellanor.Core
 				// only its low 8 bits, e.g. 300 becomes 44.
 				for (int i = 0; i < subversions.Length && i < 4; i++)
 				{
-					this[3 - i] = (uint)subversions[i];
+					this[MAJOR - i] = (uint)subversions[i];
 				}
 			}
 		}
@@ -58,7 +58,7 @@ namespace Bellanor.Core
 			{
 				for (int i = 0; i < subversions.Length && i < 4; i++)
 				{
-					this[3 - i] = subversions[i];
+					this[MAJOR - i] = subversions[i];
 				}
 			}
 		}
@@ -71,7 +71,7 @@ namespace Bellanor.Core
 			{
 				for (int i = 0; i < subversions.Length && i < 4; i++)
 				{
-					this[3 - i] = subversions[i];
+					this[MAJOR - i] = subversions[i];
 				}
 			}
 		}
@@ -105,10 +105,10 @@ namespace Bellanor.Core
 		{
 			System.Text.StringBuilder strb = new System.Text.StringBuilder(format);
 
-			strb.Replace("x", this[3].ToString());
-			strb.Replace("y", this[2].ToString());
-			strb.Replace("z", this[1].ToString());
-			strb.Replace("w", this[0].ToString());
+			strb.Replace("x", this[MAJOR].ToString());
+			strb.Replace("y", this[MINOR].ToString());
+			strb.Replace("z", this[RELEASE].ToString());
+			strb.Replace("w", this[BUILD].ToString());
 
 			return strb.ToString();
 		}
@@ -196,11 +196,11 @@ namespace Bellanor.Core
 			{
 				string result = string.Empty;
 
-				for (int i = 3; i >= 0; i--)
+				for (int i = MAJOR; i >= BUILD; i--)
 				{
 					result += this[i].ToString();
 
-					if (i != 0)
+					if (i != BUILD)
 					{
 						result += ".";
 					}
@@ -224,7 +224,7 @@ namespace Bellanor.Core
 
 						if (uint.TryParse(components[i], out c))
 						{
-							this[3 - i] = c;
+							this[MAJOR - i] = c;
 						}
 					}
 				}
@@ -235,12 +235,12 @@ namespace Bellanor.Core
 		{
 			get
 			{
-				return this[3];
+				return this[MAJOR];
 			}
 
 			set
 			{
-				this[3] = value;
+				this[MAJOR] = value;
 			}
 		}
 
@@ -248,12 +248,12 @@ namespace Bellanor.Core
 		{
 			get
 			{
-				return this[2];
+				return this[MINOR];
 			}
 
 			set
 			{
-				this[2] = value;
+				this[MINOR] = value;
 			}
 		}
 
@@ -261,12 +261,12 @@ namespace Bellanor.Core
 		{
 			get
 			{
-				return this[1];
+				return this[RELEASE];
 			}
 
 			set
 			{
-				this[1] = value;
+				this[RELEASE] = value;
 			}
 		}
 
@@ -274,12 +274,12 @@ namespace Bellanor.Core
 		{
 			get
 			{
-				return this[0];
+				return this[BUILD];
 			}
 
 			set
 			{
-				this[0] = value;
+				this[BUILD] = value;
 			}
 		}
 

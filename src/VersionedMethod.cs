@@ -14,7 +14,7 @@ namespace Bellanor.Core
         /// Both sides are masked the same way before comparing. Which parts of a Version each bit
         /// covers depends on Version.Mask.
         /// </summary>
-        public UInt32 versionMask = 0xFFFFFF00;
+        public UInt32 versionMask = Version.MASK_NO_BUILD;
 
         public VersionedMethod ( string versionStr )
         {

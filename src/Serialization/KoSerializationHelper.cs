@@ -90,7 +90,7 @@ namespace Bellanor.Core.Serialization
             // Reads the same key the saving context writes, as the int it is written as. When it is
             // absent or does not deserialize, fallbackSaveVersionFormat is used, which must be set
             // or this throws.
-            return new Version((uint)loadingContext.LoadObject<int>("saveFormatVersion", (int)fallbackSaveVersionFormat.AsUInt));
+            return new Version((uint)loadingContext.LoadObject<int>(KoLoadingContext.SAVE_FORMAT_VERSION, (int)fallbackSaveVersionFormat.AsUInt));
         }
 
         public virtual Version GetVersionForSaveContext(KoSavingContext savingContext)
