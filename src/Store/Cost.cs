@@ -10,16 +10,16 @@ namespace Bellanor.Core.Store
 				/// Part of the key for every stored amount; changing it makes saved amounts decode
 				/// to different numbers.
 				/// </summary>
-				private const long _obfuscationKey = 375222992458777173L;
+				private const long _dran = 375222992458777173L;
 
-				private long obfuscationKey
+				private long dran
 				{
-						get { return _obfuscationKey ^ _salt; }
+						get { return _dran ^ _salt; }
 				}
 
 				/// <summary>
 				/// This is saved with the amounts because each instance scrambles them with its own
-				/// key, obfuscationKey.
+				/// key, dran.
 				/// </summary>
 				[JsonProperty]private long _salt;
 				[JsonProperty]private Dictionary<string, double> _currencies;
@@ -32,7 +32,7 @@ namespace Bellanor.Core.Store
 								// unchanged.
 								Dictionary<string, double> c = new Dictionary<string,double> ();
 								foreach (var kvp in _currencies) {
-										c [kvp.Key] = KoMathTools.Obfuscate (kvp.Value, obfuscationKey);
+										c [kvp.Key] = KoMathTools.Obfuscate (kvp.Value, dran);
 								}
 								return c;
 						}
@@ -110,8 +110,8 @@ namespace Bellanor.Core.Store
 								double value = 0;
 								if (_currencies.TryGetValue (key, out value)) {
 									// The same call scrambles and unscrambles, so reads and writes
-									// both use obfuscationKey.
-									value = KoMathTools.Obfuscate (value, obfuscationKey);
+									// both use dran.
+									value = KoMathTools.Obfuscate (value, dran);
 								} else {
 										value = 0;
 								}
@@ -120,7 +120,7 @@ namespace Bellanor.Core.Store
 						set {
 								// Null or empty keys are dropped silently.
 								if (!string.IsNullOrEmpty (key)) {
-										_currencies [key] = KoMathTools.Obfuscate (value, obfuscationKey);
+										_currencies [key] = KoMathTools.Obfuscate (value, dran);
 								}
 						}
 				}
