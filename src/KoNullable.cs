@@ -146,7 +146,7 @@ namespace Bellanor.Core
             Nullable<T> nullable = null;
             if (other.HasValue)
             {
-                return nullable = new Nullable<T>(other.value);
+                return new Nullable<T>(other.value);
             }
 
             return nullable;

@@ -91,8 +91,7 @@ namespace Bellanor.Core
         /// </summary>
         public T Peek ()
         {
-            T frontItem = data[0];
-            return frontItem;
+            return data[0];
         }
 
         public int Count ()

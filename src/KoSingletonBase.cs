@@ -43,7 +43,7 @@ namespace Bellanor.Core
 		/// </summary>
 		public static void Dump()
 		{
-			instance = null as TSelf;
+			instance = null;
 		}
 
 		public virtual void Dispose()

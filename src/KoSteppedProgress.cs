@@ -22,7 +22,7 @@ namespace Bellanor.Core
                 // With zero or negative totalSteps this avoids dividing by zero and reports 0.
                 if ( totalSteps > 0 )
                 {
-                    normalIndex = Clamp01( ( (float)currentStepIndex /* have to cast to float, otherwise its always 0*/) / (float)totalSteps );
+                    normalIndex = Clamp01( ( (float)currentStepIndex /* have to cast to float, otherwise its always 0*/) / totalSteps );
                     normalStepProgress = Clamp01( ( currentStepProgress ) / totalSteps );
                 }
 
