@@ -143,13 +143,12 @@ namespace Bellanor.Core
         /// </summary>
         public static implicit operator Nullable<T>(KoNullable<T> other)
         {
-            Nullable<T> nullable = null;
             if (other.HasValue)
             {
                 return new Nullable<T>(other.value);
             }
 
-            return nullable;
+            return null;
         }
 
         public static explicit operator T(KoNullable<T> other)
